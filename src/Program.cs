@@ -131,9 +131,9 @@ namespace PriroNix
 
                 Console.WriteLine(" ConfigWaitImplicit avec 1 paramétre");
                 Console.WriteLine(" ConfigMail");
-                Console.WriteLine(" ConfigMail=from=fromDisplayName=subject=message=AdresseMail=sSmtpServer");
+                Console.WriteLine(" ConfigMail=from=fromDisplayName=subject=message=AdresseMail=sSmtpServer=port");
                 Console.WriteLine(" Exemple: ");
-                Console.WriteLine("\n   ConfigMail=testeur@mail.example=Jean Testeur=subject=Bonjour <br> ci -joint le rapport du test <br> Cordialement=rapport01@mail.example;rapport02@mail.example=relais.mail.example");
+                Console.WriteLine("\n   ConfigMail=testeur@mail.example=Jean Testeur=subject=Bonjour <br> ci -joint le rapport du test <br> Cordialement=rapport01@mail.example;rapport02@mail.example=relais.mail.example=25");
                 Console.WriteLine("\n");
 
                 Console.WriteLine("-------------------");
@@ -211,14 +211,14 @@ namespace PriroNix
                 isArgumentOk = true;
 
                 // The statistics export needs both the scenario file and its ".sqllite" database
-                // next to it. ExportFromSqlliteToCsv ends the process, so a -s run never reaches
+                // in the current directory. ExportFromSqlliteToCsv ends the process, so a -s run never reaches
                 // the scenario checks below.
                 if (argument.Length < 2 || !File.Exists(argument[1]))
                 {
                     ErrorMessage("ERROR : fichier" + argument[argument.Length - 1] + " n existe pas ", 10);
                 }
 
-                if (!File.Exists(argument[1] + ".sqllite"))
+                if (!File.Exists(Path.GetFileName(argument[1]) + ".sqllite"))
                 {
                     ErrorMessage("ERROR : fichier" + argument[1] + " n existe pas ", 10);
                 }
@@ -243,11 +243,11 @@ namespace PriroNix
             }
 
             // Creation des files de gestion de log
-            fichierLog = Environment.CurrentDirectory + "\\" + Path.GetFileNameWithoutExtension(argument[0]) + "_PriroNix" + ".log";
-            logCourant = Path.GetTempPath() + "\\" + Path.GetFileNameWithoutExtension(argument[0]) + "_PriroNix" + ".log" ;
+            fichierLog = Path.Combine(Environment.CurrentDirectory, Path.GetFileNameWithoutExtension(argument[0]) + "_PriroNix" + ".log");
+            logCourant = Path.Combine(Path.GetTempPath(), Path.GetFileNameWithoutExtension(argument[0]) + "_PriroNix" + ".log");
             // This is a prefix, not a folder. PrintScreen adds "_" and the step's file name, so
-            // "home.png" becomes "<current dir>\<scenario>_home.png".
-            pathPrintScreen = Environment.CurrentDirectory + "\\" + Path.GetFileNameWithoutExtension(argument[0]);
+            // "home.png" becomes "<scenario>_home.png" in the current directory.
+            pathPrintScreen = Path.Combine(Environment.CurrentDirectory, Path.GetFileNameWithoutExtension(argument[0]));
         }
 
 
@@ -345,7 +345,7 @@ namespace PriroNix
 
 
 
-            if (File.Exists(fichierUrlIni + ".sqllite"))
+            if (File.Exists(dbFichierConfig + ".sqllite"))
             {
                 log("INFO : DB Trouvé " + fichierUrlIni + ".sqllite");
                 log("INFO : Fichier log dans : " + fichierLog);
@@ -394,7 +394,6 @@ namespace PriroNix
                     if (!line.StartsWith("Config"))
                     {
                         log("INFO : traitement de " + line);
-                        dbNombreStepExecute++;
                     }
 
                     if (line.StartsWith("Config"))
@@ -1092,7 +1091,7 @@ namespace PriroNix
             String requete = "select * from tableStatistique";
 
 
-            maConnexion = new SQLiteConnection("Data Source=" + argument[1] + ".sqllite; Version=3;");
+            maConnexion = new SQLiteConnection("Data Source=" + Path.GetFileName(argument[1]) + ".sqllite; Version=3;");
             maConnexion.Open();
 
             commande = new SQLiteCommand(requete, maConnexion);
@@ -1154,12 +1153,15 @@ namespace PriroNix
             TimeSpan timeStep = DateTime.Now - startPgm;
             dbTpsExecStep = timeStep.ToString();
 
-            // Dernier info du programme avant de fermer via l'error 
-            InsertDbTableStatistiqueStep(dbDateStart, dbDateStartStep, dbDateEndStep, dbFichierConfig, dbStep, dbStatusStep, dbMessageErrorStep, dbTpsExecStep);
+            // Dernier info du programme avant de fermer via l'error, une fois la base du run en place (StartProgramme)
+            if (dbDateStart != null)
+            {
+                InsertDbTableStatistiqueStep(dbDateStart, dbDateStartStep, dbDateEndStep, dbFichierConfig, dbStep, dbStatusStep, dbMessageErrorStep, dbTpsExecStep);
 
-            //Mise a jour des données dans le db sqllite 
-            dbStatus = "ERROR";
-            InsertDbTableStatistique();
+                //Mise a jour des données dans le db sqllite 
+                dbStatus = "ERROR";
+                InsertDbTableStatistique();
+            }
 
 
             // Envoi mail
@@ -1265,9 +1267,9 @@ namespace PriroNix
             if (lineSplit.Length != 8)
             {
                 Console.WriteLine("ERROR : Erreur dans les configurations mails , il doit y avoir 7 parametres");
-                Console.WriteLine("   ConfigMail=from=fromDisplayName=subject=message=AdresseMail=sSmtpServer");
+                Console.WriteLine("   ConfigMail=from=fromDisplayName=subject=message=AdresseMail=sSmtpServer=port");
                 Console.WriteLine("\n   Exemple: ");
-                Console.WriteLine("\n   ConfigMail=testeur@mail.example=Jean Testeur=subject=Bonjour <br> ci -joint le rapport du test <br> Cordialement=rapport01@mail.example;rapport02@mail.example=relais.mail.example");
+                Console.WriteLine("\n   ConfigMail=testeur@mail.example=Jean Testeur=subject=Bonjour <br> ci -joint le rapport du test <br> Cordialement=rapport01@mail.example;rapport02@mail.example=relais.mail.example=25");
 
                 ErrorMessage("ERROR : Configuration Mail invalide  ", 22);
             }
