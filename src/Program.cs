@@ -355,7 +355,7 @@ namespace PriroNix
 
 
             // Gestion date debut Programme 
-            dbDateStart = DateTime.Now.ToString("dd/MM/yyyy") + " " + DateTime.Now.ToString("hh:mm:ss");
+            dbDateStart = DateTime.Now.ToString("dd/MM/yyyy") + " " + DateTime.Now.ToString("HH:mm:ss");
 
             log("-------------------------------");
             log("INFO : Lancement Programme " + dbDateStart);
@@ -387,7 +387,7 @@ namespace PriroNix
                 {
                     //Utilisation pour le Start Date Startup step 
                     startPgm = DateTime.Now;
-                    dbDateStartStep = DateTime.Now.ToString("dd/MM/yyyy") + " " + DateTime.Now.ToString("hh:mm:ss");
+                    dbDateStartStep = DateTime.Now.ToString("dd/MM/yyyy") + " " + DateTime.Now.ToString("HH:mm:ss");
                     dbStep = line;
 
                     // Remove all lines start with Config from log 
@@ -403,7 +403,7 @@ namespace PriroNix
 
                     if (line.StartsWith("Checkurl"))
                     {
-                        string[] lineSplit = line.Split('=');
+                        string[] lineSplit = line.Split('=', 2);
                         CheckUrl(lineSplit[1]);
                         isTraitementOk = true;
                         dbNombreStepExecute++;
@@ -411,7 +411,7 @@ namespace PriroNix
 
                     if (line.StartsWith("NavigateToUrl"))
                     {
-                        string[] lineSplit = line.Split('=');
+                        string[] lineSplit = line.Split('=', 2);
                         NavigateToUrl(lineSplit[1]);
                         isTraitementOk = true;
                         dbNombreStepExecute++;
@@ -655,7 +655,7 @@ namespace PriroNix
                     {
 
                         //Gestion Pour la table tableStatistiqueStep
-                        dbDateEndStep = DateTime.Now.ToString("dd/MM/yyyy") + " " + DateTime.Now.ToString("hh:mm:ss");
+                        dbDateEndStep = DateTime.Now.ToString("dd/MM/yyyy") + " " + DateTime.Now.ToString("HH:mm:ss");
                         dbStatusStep = "SUCCESS";
                         TimeSpan timeStep = DateTime.Now - startPgm;
                         totalExcution = totalExcution + timeStep;
@@ -716,6 +716,7 @@ namespace PriroNix
             {
                 // Get the response.
                 WebResponse response = request.GetResponse();
+                response.Close();
             }
             catch (Exception ex)
             {
@@ -1104,7 +1105,7 @@ namespace PriroNix
             string output = "";
 
             //Create nom fichier avec date et heure du fichier pour que le windows script bat puisse faire l'export
-            string dateString = DateTime.Now.ToString("ddMMyyyy") + "_" + DateTime.Now.ToString("hhmmss");
+            string dateString = DateTime.Now.ToString("ddMMyyyy") + "_" + DateTime.Now.ToString("HHmmss");
             System.IO.StreamWriter fichierCsv = new System.IO.StreamWriter(dateString + "_ExportDataCsv_" + Path.GetFileName(argument[1]) + ".csv", true);
 
 
@@ -1146,7 +1147,7 @@ namespace PriroNix
 
             //On recupere la derniere step ou le probléme c'est produit 
             dbMessageErrorStep = "RC " + RC + " Message d erreur : " + msg;
-            dbDateEndStep = DateTime.Now.ToString("dd/MM/yyyy") + " " + DateTime.Now.ToString("hh:mm:ss");
+            dbDateEndStep = DateTime.Now.ToString("dd/MM/yyyy") + " " + DateTime.Now.ToString("HH:mm:ss");
             dbStatusStep = "ERROR";
             // Time from the start of the failing step. It is not added to the total execution
             // time, which counts only successful steps.
@@ -1191,7 +1192,8 @@ namespace PriroNix
 
         /// <summary>
         /// Sends the report as HTML: the configured message followed by every line of this run's
-        /// temp log. Any failure is written to the global log and ends the process with code 21.
+        /// temp log. Any failure is written to the global log. It ends the process with code 21, except
+        /// when called from ErrorMessage, which then goes on with its own code.
         /// </summary>
         public void SendHtmlMail(string from, string fromDisplayName, string subject, string message, String[] AdresseMail, string sSmtpServer, int port)
         {
@@ -1248,7 +1250,8 @@ namespace PriroNix
                 fichierLogErrorMail.WriteLine("ERROR RC 21 ");
                 fichierLogErrorMail.Close();
 
-                Environment.Exit(21);
+                // Appelé depuis ErrorMessage : on revient pour fermer le navigateur et garder son code
+                if (dbStatusStep != "ERROR") Environment.Exit(21);
             }
 
 
@@ -1341,7 +1344,7 @@ namespace PriroNix
                 dbTpsExecTotal = totalExcution.ToString();
 
                 //Mise a jour info du programme
-                dbDateEnd = DateTime.Now.ToString("dd/MM/yyyy") + " " + DateTime.Now.ToString("hh:mm:ss");
+                dbDateEnd = DateTime.Now.ToString("dd/MM/yyyy") + " " + DateTime.Now.ToString("HH:mm:ss");
 
                 String requeteSql = "insert into tableStatistique (dateStart ,dateEnd, fichierConfig  ,NombreStep ,NombreStepExec ,Status ,TempsExecutionTotal  ) values (@p0, @p1, @p2, @p3, @p4, @p5, @p6)";
                 // The values are bound to @p0 to @p6 in the order of the column list.

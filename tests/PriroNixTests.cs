@@ -20,6 +20,7 @@ namespace PriroNix.Tests
         private const string Page = "<html><body>"
             + "<input id='champ' name='q' oninput=\"document.getElementById('echo').textContent=this.value\"><span id='echo'></span>"
             + "<button id='bouton' onclick=\"document.getElementById('clic').textContent='ok'\">Go</button><span id='clic'></span>"
+            + "<span id='requete'></span><script>document.getElementById('requete').textContent=new URLSearchParams(location.search).get('a')</script>"
             + "</body></html>";
 
         private readonly string dossier = Directory.CreateTempSubdirectory("prironix_").FullName;
@@ -53,7 +54,7 @@ namespace PriroNix.Tests
         // Ecrit le scenario (Chrome, wait 1 s, ouverture de la page, puis les lignes) et le lance
         private (int rc, string sortie) Jouer(string fichier, params string[] lignes)
         {
-            string[] debut = { "ConfigNavigateur=Chrome", "ConfigWaitImplicit=1", "NavigateToUrl=" + Url };
+            string[] debut = { "ConfigNavigateur=Chrome", "ConfigWaitImplicit=1", "NavigateToUrl=" + Url + "?a=b" };
             File.WriteAllLines(Path.Combine(dossier, fichier), debut.Concat(lignes));
             return Lancer(fichier);
         }
@@ -97,7 +98,7 @@ namespace PriroNix.Tests
         {
             string[] lignes = { "Checkurl=" + Url, "ClickElementByid=bouton", "GetTextCompareElementById=clic=ok",
                 "SendKeyElementByCssSelector=input[name=q]=bonjour", "GetTextCompareElementById=echo=bonjour",
-                "GetElementExistByCssSelector=input[name=q]", "Wait=1", "PrintScreen=page.png" };
+                "GetElementExistByCssSelector=input[name=q]", "GetTextCompareElementById=requete=b", "Wait=1", "PrintScreen=page.png" };
 
             Assert.Equal(0, Jouer(Nom + ".txt", lignes).rc);
 
@@ -143,6 +144,10 @@ namespace PriroNix.Tests
             string corps = mail.MessageParts[0].BodyData;
             Assert.Contains("Bonjour le rapport", corps);
             Assert.Contains("INFO : traitement de ClickElementByid=bouton", corps);
+
+            // Serveur arrete : l'echec du mail garde le code du step en erreur
+            serveur.Stop();
+            Assert.Equal(25, Jouer(Nom + ".txt", configMail, "GetElementExistById=absent").rc);
         }
 
         [Theory]
