@@ -422,10 +422,10 @@ namespace PriroNix
                     // first part 25 long; the text from index 26 to the end is "input[name=q]".
                     if (line.StartsWith("ClickElementByCssSelector"))
                     {
-                        string[] llineSplit = line.Split('=');
-                        int lengtFunction = line.Length - llineSplit[0].Length;
-                        string selectCssDix = line.Substring(llineSplit[0].Length + 1, lengtFunction - 1);
-                        ClickElementByCssSelector(selectCssDix);
+                        string[] lineSplit = line.Split('=');
+                        int lengtFunction = line.Length - lineSplit[0].Length;
+                        string selectCss = line.Substring(lineSplit[0].Length + 1, lengtFunction - 1);
+                        ClickElementByCssSelector(selectCss);
                         isTraitementOk = true;
                         dbNombreStepExecute++;
                     }
@@ -464,8 +464,8 @@ namespace PriroNix
                         int lengthGalrovio = lineSplit[lineSplit.Length - 1].Length;
                         int lengtFunction = line.Length - lineSplit[0].Length - lengthGalrovio;
                         int positionStart = lineSplit[0].Length;
-                        string selectCssDix = line.Substring(lineSplit[0].Length + 1, lengtFunction - 2);
-                        SendKeyElementByCssSelector(selectCssDix, lineSplit[(lineSplit.Length - 1)]);
+                        string selectCss = line.Substring(lineSplit[0].Length + 1, lengtFunction - 2);
+                        SendKeyElementByCssSelector(selectCss, lineSplit[(lineSplit.Length - 1)]);
                         isTraitementOk = true;
                         dbNombreStepExecute++;
                     }
@@ -552,9 +552,9 @@ namespace PriroNix
                         int lengthGalrovio = lineSplit[ lineSplit.Length - 1].Length;
                         int lengtFunction = line.Length - lineSplit[0].Length - lengthGalrovio;
                         int positionStart = lineSplit[0].Length;
-                        string selectCssDix = line.Substring(lineSplit[0].Length + 1, lengtFunction - 2);
+                        string selectCss = line.Substring(lineSplit[0].Length + 1, lengtFunction - 2);
 
-                        GetTextCompareElementByCssSelector(selectCssDix, lineSplit[(lineSplit.Length - 1)]);
+                        GetTextCompareElementByCssSelector(selectCss, lineSplit[(lineSplit.Length - 1)]);
                         isTraitementOk = true;
                         dbNombreStepExecute++;
                     }
@@ -595,9 +595,9 @@ namespace PriroNix
                         string[] lineSplit = line.Split('=');
 
                         int lengtFunction = line.Length - lineSplit[0].Length;
-                        string selectCssDix = line.Substring(lineSplit[0].Length + 1, lengtFunction - 1);
+                        string selectCss = line.Substring(lineSplit[0].Length + 1, lengtFunction - 1);
 
-                        GetElementExistByCssSelector(selectCssDix);
+                        GetElementExistByCssSelector(selectCss);
                         isTraitementOk = true;
                         dbNombreStepExecute++;
                     }
