@@ -200,8 +200,7 @@ namespace PriroNix
                 Encrypt encrypt = new Encrypt();
                 Console.WriteLine("INFO : Ci-dessous le cryptage du string " + argument[1]);
                 Console.WriteLine("---------------- \n");
-                string encrypted = encrypt.EncryptString(argument[1]);
-                Console.WriteLine(encrypted);
+                Console.WriteLine(encrypt.EncryptString(argument[1]));
                 Environment.Exit(0);
             }
 
@@ -463,7 +462,6 @@ namespace PriroNix
                         string[] lineSplit = line.Split('=');
                         int lengthGalrovio = lineSplit[lineSplit.Length - 1].Length;
                         int lengtFunction = line.Length - lineSplit[0].Length - lengthGalrovio;
-                        int positionStart = lineSplit[0].Length;
                         string selectCss = line.Substring(lineSplit[0].Length + 1, lengtFunction - 2);
                         SendKeyElementByCssSelector(selectCss, lineSplit[(lineSplit.Length - 1)]);
                         isTraitementOk = true;
@@ -551,7 +549,6 @@ namespace PriroNix
 
                         int lengthGalrovio = lineSplit[ lineSplit.Length - 1].Length;
                         int lengtFunction = line.Length - lineSplit[0].Length - lengthGalrovio;
-                        int positionStart = lineSplit[0].Length;
                         string selectCss = line.Substring(lineSplit[0].Length + 1, lengtFunction - 2);
 
                         GetTextCompareElementByCssSelector(selectCss, lineSplit[(lineSplit.Length - 1)]);
@@ -1027,7 +1024,7 @@ namespace PriroNix
         {
             try
             {
-                IWebElement element1 = driver.FindElement(By.CssSelector(element));
+                driver.FindElement(By.CssSelector(element));
             }
             catch
             {
@@ -1039,7 +1036,7 @@ namespace PriroNix
         {
             try
             {
-                IWebElement element1 = driver.FindElement(By.Id(element));
+                driver.FindElement(By.Id(element));
             }
             catch
             {
@@ -1051,7 +1048,7 @@ namespace PriroNix
         {
             try
             {
-                IWebElement element1 = driver.FindElement(By.ClassName(element));
+                driver.FindElement(By.ClassName(element));
             }
             catch
             {
@@ -1063,7 +1060,7 @@ namespace PriroNix
         {
             try
             {
-                IWebElement element1 = driver.FindElement(By.Name(element));
+                driver.FindElement(By.Name(element));
             }
             catch
             {
