@@ -1358,12 +1358,12 @@ namespace PriroNix
         /// Adds one row per step. A failure only logs a warning, so a database problem never stops
         /// a scenario.
         /// </summary>
-        public void InsertDbTableStatistiqueStep(String dbDateStartArg, String dbDateStartStepArg, String dbDateEndStepArg, String dbFichierConfigArg, String dbStepArg, String dbStatusStepArg, String dbMessageErrorStep, String dbTpsExecStepArg)
+        public void InsertDbTableStatistiqueStep(String dbDateStartArg, String dbDateStartStepArg, String dbDateEndStepArg, String dbFichierConfigArg, String dbStepArg, String dbStatusStepArg, String dbMessageErrorStepArg, String dbTpsExecStepArg)
         {
             try
             {
                 String requeteSql = "insert into tableStatistiqueStep (dateStartProgramme ,dateStartStep, dateEndStep  ,fichierConfig ,StepName ,Status ,msgError,TempsExecutionStep ) values (@p0, @p1, @p2, @p3, @p4, @p5, @p6, @p7)";
-                InsertDbGeneric(requeteSql, dbDateStartArg, dbDateStartStepArg, dbDateEndStepArg, dbFichierConfigArg, dbStep, dbStatusStepArg, dbMessageErrorStep, dbTpsExecStepArg);
+                InsertDbGeneric(requeteSql, dbDateStartArg, dbDateStartStepArg, dbDateEndStepArg, dbFichierConfigArg, dbStepArg, dbStatusStepArg, dbMessageErrorStepArg, dbTpsExecStepArg);
             }
             catch
             {
